@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayerInteractions : Singleton<PlayerInteractions>
+{
+    [SerializeField]
+    public int MaxHealthPoints = 100;
+}
