@@ -159,7 +159,7 @@ public class GooglePlaySavedGamesManager
         Debug.Log("Google Play: load available saved games");
         EngineHost.Later(() =>
         {
-            AvailableGameSaves = Directory.GetFiles(GooglePlayCloud.Folder)
+            AvailableGameSaves = Directory.GetFiles(GooglePlayCloud.Folder).OrderBy(o => o)
                 .Where(o => o != GooglePlayCloud.AchievementsFile && !o.EndsWith(GooglePlayCloud.ConflictEnding))
                 .Select(o => GooglePlayCloud.Read(o, Path.GetFileName(o)).meta).ToList();
             ActionAvailableGameSavesLoaded(new GooglePlayResult { isSuccess = true });
