@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Ngui;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -112,10 +111,8 @@ public class Program
         var manager = new GameObject("GoogleManager").AddComponent<GoogleManager>();
         if (GooglePlayCloud.Folder != null && !File.Exists(GooglePlayCloud.AchievementsFile))
         {
-            var fields = BindingFlags.Instance | BindingFlags.NonPublic;
-            var ids = (Dictionary<string, string>)typeof(GoogleManager).GetField("_achievementNameIdMapping", fields).GetValue(manager);
-            var totals = ((Dictionary<Stats, AchievementStatInfo>)typeof(GoogleManager).GetField("_statInfos", fields).GetValue(manager))
-                .Values.ToDictionary(o => o.AchievementName, o => o.Total);
+            var ids = EngineHost.GetField<Dictionary<string, string>>(manager, "_achievementNameIdMapping");
+            var totals = EngineHost.GetField<Dictionary<Stats, AchievementStatInfo>>(manager, "_statInfos").Values.ToDictionary(o => o.AchievementName, o => o.Total);
             File.WriteAllLines(GooglePlayCloud.AchievementsFile,
                 ids.Select(o => o.Value + " 0 " + (totals.ContainsKey(o.Key) ? totals[o.Key] : 0) + " False"));
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -33,8 +32,7 @@ public class GoogleManagerTests : EngineTest
 
     private float CurrentCount(Stats stat)
     {
-        var infos = typeof(GoogleManager).GetField("_statInfos", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_manager);
-        return ((Dictionary<Stats, AchievementStatInfo>)infos)[stat].CurrentCount;
+        return EngineHost.GetField<Dictionary<Stats, AchievementStatInfo>>(_manager, "_statInfos")[stat].CurrentCount;
     }
 
     [Fact]

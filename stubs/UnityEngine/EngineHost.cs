@@ -81,6 +81,14 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Reads a serialized or private field, as the inspector does.
+        /// </summary>
+        public static T GetField<T>(object target, string fieldName)
+        {
+            return (T)target.GetType().GetField(fieldName, InstanceMembers).GetValue(target);
+        }
+
+        /// <summary>
         /// Unloads everything: destroys every object and drops the queued actions.
         /// </summary>
         public static void Reset()
