@@ -30,8 +30,8 @@ public class Healthbar : MonoBehaviour
     private void Start()
     {
         // Each slider covers an equal share. For example, 100 health over 4 sliders gives 25 each.
-        // A MaxHealthPoints value that does not divide evenly leaves a remainder that never fills
-        // the last slider.
+        // A MaxHealthPoints value that does not divide evenly is truncated, so all sliders are
+        // full a little before the maximum.
         _healthPerSlider = PlayerInteractions.Instance.MaxHealthPoints / _sliders.Length;
         // Every slider needs a child named "Highlight", or Start throws.
         _highlights = _sliders.Select(o => o.transform.FindChild("Highlight").gameObject).ToArray();
@@ -42,8 +42,8 @@ public class Healthbar : MonoBehaviour
         var health = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.Health, this);
 
         var currentSlider = 0;
-        // Health above the total of all sliders would index past the arrays.
-        while (health >= _healthPerSlider)
+        // Health above the total of all sliders leaves every slider full.
+        while (health >= _healthPerSlider && currentSlider < _sliders.Length)
         {
             var highlight = _highlights[currentSlider];
 
@@ -63,7 +63,7 @@ public class Healthbar : MonoBehaviour
 
         // This handles the partial segment. For example, health 60 at 25 per slider gives 2 full
         // sliders and a third at 0.4.
-        if (health > 0)
+        if (health > 0 && currentSlider < _sliders.Length)
         {
             var highlight = _highlights[currentSlider];
 

@@ -24,7 +24,7 @@ public class HealthbarNew : MonoBehaviour
         var health = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.Health, this);
 
         var currentCircle = 0;
-        while (health >= _healthPerCircle)
+        while (health >= _healthPerCircle && currentCircle < _circles.Length)
         {
             // A glow alpha of 1 marks a full circle, so the full and empty effects fire only when
             // that state changes.
@@ -46,7 +46,7 @@ public class HealthbarNew : MonoBehaviour
             _circles[currentCircle++].Dot.alpha = 0;
         }
 
-        if (health > 0)
+        if (health > 0 && currentCircle < _circles.Length)
         {
             var wasFullHealthBeforeUpdate = _circles[currentCircle].Glow.alpha >= 1;
 

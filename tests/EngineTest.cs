@@ -14,7 +14,7 @@ public abstract class EngineTest : IDisposable
 {
     protected readonly string Cloud = Directory.CreateTempSubdirectory().FullName;
     private readonly StringWriter _log = new StringWriter();
-    private readonly TextWriter _console = Console.Out;
+    private readonly TextWriter _console = Console.Out, _errors = Console.Error;
 
     protected EngineTest()
     {
@@ -33,6 +33,7 @@ public abstract class EngineTest : IDisposable
         File.WriteAllText(THPlayerPrefs.FileName, string.Empty);
         THPlayerPrefs.ReloadFromFile(false);
         Console.SetOut(_log);
+        Console.SetError(_log);
     }
 
     protected string Log
@@ -43,6 +44,7 @@ public abstract class EngineTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(_console);
+        Console.SetError(_errors);
         EngineHost.Reset();
     }
 }

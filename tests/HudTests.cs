@@ -39,6 +39,11 @@ public class HudTests : EngineTest
         Assert.Equal(new[] { 1, 1, 0.4f, 0 }, _hud.Sliders.Select(o => o.sliderValue));
         Assert.Equal(new[] { true, true, false, false },
             _hud.Sliders.Select(o => o.transform.FindChild("Highlight").gameObject.activeSelf));
+
+        Frame(120);
+
+        Assert.All(_hud.Sliders, o => Assert.Equal(1, o.sliderValue));
+        Assert.DoesNotContain("Healthbar.Update", Log);
     }
 
     [Fact]
@@ -75,6 +80,11 @@ public class HudTests : EngineTest
         Assert.Equal(new[] { false, true, false, false, false }, _hud.Circles.Select(o => Played(o.Parent, EffectState.Unavailable)));
         Assert.Equal(1, Count<HealthbarNew>(_hud.Empty));
         Assert.Equal(2, Count<HealthbarNew>(_hud.Full));
+
+        Frame(120);
+
+        Assert.All(_hud.Circles, o => Assert.Equal(1, o.Glow.alpha));
+        Assert.DoesNotContain("HealthbarNew.Update", Log);
     }
 
     [Fact]
