@@ -74,6 +74,7 @@ public class GoogleManager : Singleton<GoogleManager>
 
     //Stopping race conditions with the save thread
     private bool _saveUnderway;
+    private readonly object _saveLock = new object();
 
     //Averiguar valores de los achievement para el conteo
     private readonly Dictionary<Stats, AchievementStatInfo> _statInfos = new Dictionary<Stats, AchievementStatInfo>();
@@ -186,21 +187,24 @@ public class GoogleManager : Singleton<GoogleManager>
     /// </summary>
     private void ActionGameSaveResult(GP_SpanshotLoadResult gpSpanshotLoadResult)
     {
-        if (!string.IsNullOrEmpty(_prefsToSave))
+        lock (_saveLock)
         {
-            GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbPrefs, _bbPrefs, _img,
-                _prefsToSave, 1);
-            _prefsToSave = string.Empty;
-        }
-        else if (_saveGameToSave.Length > 0)
-        {
-            GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbSave, _bbSave, _img,
-                _saveGameToSave, 1);
-            _saveGameToSave = new byte[] {};
-        }
-        else
-        {
-            _saveUnderway = false;
+            if (!string.IsNullOrEmpty(_prefsToSave))
+            {
+                GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbPrefs, _bbPrefs, _img,
+                    _prefsToSave, 1);
+                _prefsToSave = string.Empty;
+            }
+            else if (_saveGameToSave.Length > 0)
+            {
+                GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbSave, _bbSave, _img,
+                    _saveGameToSave, 1);
+                _saveGameToSave = new byte[] {};
+            }
+            else
+            {
+                _saveUnderway = false;
+            }
         }
     }
 
@@ -403,14 +407,17 @@ public class GoogleManager : Singleton<GoogleManager>
 
         // Only one CreateNewSnapshot runs at a time. A newer request replaces the queued data of
         // the same kind.
-        if (_saveUnderway)
+        lock (_saveLock)
         {
-            _prefsToSave = data;
-            return;
-        }
+            if (_saveUnderway)
+            {
+                _prefsToSave = data;
+                return;
+            }
 
-        _saveUnderway = true;
-        GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbPrefs, _bbPrefs, _img, data, 1);
+            _saveUnderway = true;
+            GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbPrefs, _bbPrefs, _img, data, 1);
+        }
     }
 
     /// <summary>
@@ -421,20 +428,23 @@ public class GoogleManager : Singleton<GoogleManager>
         if (!_connected)
             return;
 
-        if (_saveUnderway)
+        lock (_saveLock)
         {
-            _saveGameToSave = data;
-            return;
-        }
+            if (_saveUnderway)
+            {
+                _saveGameToSave = data;
+                return;
+            }
 
-        _saveUnderway = true;
-        // The snapshot write is deferred to the main thread, so this method may be called from
-        // other threads.
-        Loom.QueueOnMainThread(() =>
-        {
-            GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbSave, _bbSave, _img,
-                data, 1);
-        });
+            _saveUnderway = true;
+            // The snapshot write is deferred to the main thread, so this method may be called from
+            // other threads.
+            Loom.QueueOnMainThread(() =>
+            {
+                GooglePlaySavedGamesManager.instance.CreateNewSnapshot(_bbSave, _bbSave, _img,
+                    data, 1);
+            });
+        }
     }
 
     /// <summary>
