@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Ngui;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,5 +1,4 @@
 using System;
-using Ngui;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

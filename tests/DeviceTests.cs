@@ -1,4 +1,3 @@
-using Ngui;
 using UnityEngine;
 using Xunit;
 

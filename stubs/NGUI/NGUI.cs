@@ -32,10 +32,7 @@ public class UITweener : MonoBehaviour
     }
 }
 
-namespace Ngui
+public class UILabel : UIWidget
 {
-    public class UILabel : UIWidget
-    {
-        public string text;
-    }
+    public string text;
 }
