@@ -1,13 +1,8 @@
-using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public class WebPlayerLoading : MonoBehaviour {
   private UILabel _label;
   public float percentageLoaded;
-
-  public WebPlayerLoading() {
-  }
 
   void Start () {
     this._label = this.GetComponent<UILabel>();
