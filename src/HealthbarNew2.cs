@@ -30,8 +30,7 @@ public class HealthbarNew2 : MonoBehaviour
         _lastHealth = health;
         
 
-        // The multiplication by 1f forces float division.
-        var amount = (1f * health) / _maxHealth;
+        var amount = health / _maxHealth;
 
         _healthBar.fillAmount = amount;
         _healthBarHighlight.fillAmount = amount;
