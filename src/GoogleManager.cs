@@ -141,7 +141,7 @@ public class GoogleManager : Singleton<GoogleManager>
 
             #region Id Mapping
 
-            // Almacena un diccionario con todos los id de los logors de Google para los achievements
+            // Almacena un diccionario con todos los id de los logros de Google para los achievements
             _achievementNameIdMapping.Add("achievement_beatbuddy_swing", "ACHIEVEMENT_ID_BEATBUDDY_SWING");
             _achievementNameIdMapping.Add("achievement_love_swing", "ACHIEVEMENT_ID_LOVE_SWING");
             _achievementNameIdMapping.Add("achievement_lost_in_yesterday", "ACHIEVEMENT_ID_LOST_IN_YESTERDAY");
@@ -174,7 +174,7 @@ public class GoogleManager : Singleton<GoogleManager>
             GooglePlaySavedGamesManager.ActionConflict += ActionConflict;
             GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded += ActionAvailableGameSavesLoaded;
             GooglePlaySavedGamesManager.ActionGameSaveResult += ActionGameSaveResult;
-            GooglePlayManager.ActionAchievementsLoaded += OnAchievmentsLoaded;
+            GooglePlayManager.ActionAchievementsLoaded += OnAchievementsLoaded;
 
             // Conecta con google play
             GooglePlayConnection.instance.connect();
@@ -185,7 +185,7 @@ public class GoogleManager : Singleton<GoogleManager>
     /// Called when a snapshot write finishes. It chains queued prefs first, then the queued
     /// savegame, one per callback. _saveUnderway clears only when nothing is left to write.
     /// </summary>
-    private void ActionGameSaveResult(GP_SpanshotLoadResult gpSpanshotLoadResult)
+    private void ActionGameSaveResult(GP_SpanshotLoadResult result)
     {
         lock (_saveLock)
         {
@@ -228,7 +228,7 @@ public class GoogleManager : Singleton<GoogleManager>
     // Recibe la confirmación del login y saca la información de la conexión
     private void ActionConnectionResultReceived(GooglePlayConnectionResult result)
     {
-        // On success the counts come from Google in OnAchievmentsLoaded. On failure they fall back
+        // On success the counts come from Google in OnAchievementsLoaded. On failure they fall back
         // to the local "stat"+name prefs, which default to 0.
         if (result.IsSuccess)
         {
@@ -454,33 +454,32 @@ public class GoogleManager : Singleton<GoogleManager>
     {
         // The id is looked up before the connection check, so an unmapped stat throws even when
         // offline.
-        string tempAchievementName = _achievementNameIdMapping[_statAchievementNames[stat]];
+        string achievementId = _achievementNameIdMapping[_statAchievementNames[stat]];
 
         if (!_connected)
             return;
 
         // Conseguir las estadísticas alcanzadas
-        GPAchievement tempAchievement =
-            GooglePlayManager.instance.GetAchievement(tempAchievementName);
+        GPAchievement achievement =
+            GooglePlayManager.instance.GetAchievement(achievementId);
 
         // The local persisted count is the base. The increment stops once it reaches the
         // achievement's totalSteps, though a single call may overshoot that total.
-        int intRechivementsQuantity = THPlayerPrefs.GetInt("stat" + stat, 0);
+        int storedCount = THPlayerPrefs.GetInt("stat" + stat, 0);
 
         // Si quedan más logros, incrementamos y guardamos en la nube
-        if (intRechivementsQuantity < tempAchievement.totalSteps)
+        if (storedCount < achievement.totalSteps)
         {
             // Increment the stat in memory & persisted
-            AchievementStatInfo infoOfStats = _statInfos[stat];
-            infoOfStats.CurrentCount = intRechivementsQuantity + amount;
+            _statInfos[stat].CurrentCount = storedCount + amount;
             // The amount is truncated to an int for the saved count and the Google increment, but
             // the in-memory count keeps the fraction. For example, with 5 stored and 2.7 added,
             // the saved count is 7 and CurrentCount is 7.7.
-            THPlayerPrefs.SetInt("stat" + stat, intRechivementsQuantity + (int) amount);
+            THPlayerPrefs.SetInt("stat" + stat, storedCount + (int) amount);
 
             Loom.QueueOnMainThread(() =>
             {
-                GooglePlayManager.instance.IncrementAchievementById(tempAchievementName, (int) amount);
+                GooglePlayManager.instance.IncrementAchievementById(achievementId, (int) amount);
             });
         }
     }
@@ -490,23 +489,23 @@ public class GoogleManager : Singleton<GoogleManager>
         if (!_connected)
             return;
 
-        string tempAchievementName = _achievementNameIdMapping[_achievementNames[achievement]];
+        string achievementId = _achievementNameIdMapping[_achievementNames[achievement]];
 
         // Desbloquear el achievement
-        GooglePlayManager.instance.UnlockAchievementById(tempAchievementName);
+        GooglePlayManager.instance.UnlockAchievementById(achievementId);
     }
 
     /// <summary>
     /// Llegado desde google con el valor actualizado
     /// </summary>
-    private void OnAchievmentsLoaded(GooglePlayResult result)
+    private void OnAchievementsLoaded(GooglePlayResult result)
     {
         if (result.isSuccess)
         {
-            foreach (string str in GooglePlayManager.instance.achievements.Keys)
+            foreach (string id in GooglePlayManager.instance.achievements.Keys)
             {
                 // Información del achievement
-                GPAchievement achievement = GooglePlayManager.instance.GetAchievement(str);
+                GPAchievement achievement = GooglePlayManager.instance.GetAchievement(id);
 
                 // Averiguar contador actual de estadísticas
                 switch (_achievementNameIdMappingReversed[achievement.id])
