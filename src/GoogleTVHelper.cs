@@ -24,9 +24,9 @@ public class GoogleTVHelper : Singleton<GoogleTVHelper>
             _tvHelper = new AndroidJavaClass("com.evtevo.TVTools");
             Debug.Log("Android class BReceiver: " + _tvHelper);
 
-            using (var cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using (var androidActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                using (var androidActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
                     _isTV = _tvHelper.CallStatic<bool>("isTV", androidActivity);
                     _hasTouch = _tvHelper.CallStatic<bool>("hasTouch", androidActivity);
